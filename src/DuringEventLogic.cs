@@ -599,7 +599,7 @@ public class DuringEventLogic
 			repSavedList.Add(r.habeBeenSelectedByUser);
 		}
 
-		JsonManager.ReadJSonQuizz(mCurrentQuizzIndex,mIndexEtudeDeCas,Localisation.GetLangue());
+		JsonManager.ReadJSonQuizz(mCurrentQuizzIndex,mCurrentQuizzEtudeDeCas,Localisation.GetLangue());
 
 		List<Reponse> listRep = JsonManager.mData.GetReponsesList();
 		for(int i=0;i<listRep.Count;i++)

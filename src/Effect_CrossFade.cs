@@ -27,13 +27,13 @@ public class Effect_CrossFade : EffectBase
             float currentPower = mMat.GetFloat("_Power");
             if (type == eType.In)
             {
-                duration *= 1 - currentPower;
+                mDuration *= 1 - currentPower;
                 mStartValue = currentPower;
             }
             else
             {
-                duration *= currentPower;
-                mStartValue = currentPower;
+                mDuration *= currentPower;
+                mStartValue = 1 - currentPower;
             }
         }
     }
@@ -55,7 +55,7 @@ public class Effect_CrossFade : EffectBase
 
                 if (mElapsedTime < mDuration)
                 {
-                    float progress = mElapsedTime / mDuration + mStartValue;
+                    float progress = mStartValue + (1 - mStartValue) * mElapsedTime / mDuration;
 
                     float lin = Mathf.Sin(progress * Mathf.PI / 2);
                     float smoothIn = 1 + Mathf.Cos(progress * Mathf.PI / 2 + Mathf.PI);

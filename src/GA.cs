@@ -18,6 +18,7 @@ public static class GA
 
     public static void OnDisplayScreen(eScreen sc, string title = "")
     {
+        OnDisplayScreen(sc.ToString(), title);
     }
 
     public static void OnDisplayScreen(string sc, string title = "")

@@ -1,4 +1,3 @@
-using PaperLaunchGame;
 using UnityEngine;
 
 public class Main : MonoBehaviour

@@ -123,7 +123,7 @@ public class MainLogic
 		mCanvas.transform.FindChild("ButtonStartQuizz").GetComponent<Button>().onClick.AddListener(
 			() => 
 			{
-				DuringEventLogic.StartQuizz(0); // Commence le quizz à la question no 0
+				DuringEventLogic.StartQuizz(0, DuringEventLogic.mIndexEtudeDeCas, delegate { DuringEventLogic.ClosePage(DuringEventLogic.ePage.Quizz); }); // Commence le quizz à la question no 0
 			} );
 
 		// Bouton Phase avant l'evenement

@@ -16,10 +16,12 @@ public class testGA : MonoBehaviour
     {
         if (GUI.Button(new Rect(0, 0, 200, 30), "OnNavigationBonus"))
         {
+            GA.OnEvent("OnNavigationBonus");
 
         }
         if (GUI.Button(new Rect(0, 30, 200, 30), "OnClicExteriorHelp"))
         {
+            GA.OnEvent("OnClicExteriorHelp");
 
         }
     }
