@@ -41,8 +41,8 @@ static class Scene
         Text("TextMaturiteValue", cadres);
         Buttons(resultats, "ButtonContinuer", "ButtonEtude1", "ButtonEtude2", "ButtonEtude3", "ButtonEtude4");
         Transform quizz = Ui("Quizz", during);
-        Ui("Ok", quizz);
-        Ui("Bad", quizz);
+        Ui("Ok", quizz, typeof(Image));
+        Ui("Bad", quizz, typeof(Image));
         Transform background = Ui("Background", quizz);
         Buttons(background, "ButtonResume");
         Text("Text", background);
@@ -54,7 +54,7 @@ static class Scene
         Buttons(Ui("Background", popup), "ButtonSortir");
         Transform videoContent = Ui("VideoContent", Ui("Video", during));
         Buttons(Ui("UI", videoContent), "ButtonRevoir", "ButtonContinuer", "ButtonPrecedent");
-        Ui("UI_Play", videoContent);
+        Ui("UI_Play", videoContent, typeof(Image));
         Buttons(videoContent, "BigButton", "ButtonSkip");
         Text("SubtitlesText", videoContent);
         Label("Titre", Ui("Fin", during), "Titre_Fin");
@@ -69,8 +69,8 @@ static class Scene
         Text("DebugText", canvas);
         Transform scan = Ui("Scan", canvas);
         Text("DebugText2", scan);
-        Ui("Ok", scan);
-        Ui("Bad", scan);
+        Ui("Ok", scan, typeof(Image));
+        Ui("Bad", scan, typeof(Image));
         Text("Text", Ui("ZoneTexte", scan));
         Buttons(scan, "ButtonRevoir", "ButtonDetectOk", "ButtonDetectBad");
         scan.gameObject.SetActive(false);

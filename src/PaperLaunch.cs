@@ -297,7 +297,7 @@ public class PaperLaunch
                             }
 
                             mCurrentTargetIndex++;
-                            if (mCurrentTargetIndex >= mTargetList.Count-1)
+                            if (mCurrentTargetIndex >= mTargetList.Count)
                             {
                                 mCurrentTargetIndex = 0;
                             }

@@ -148,7 +148,7 @@ namespace UnityEngine
             prefab.transform.SetParent(null);
             Engine.mRoots.Remove(prefab);
             MarkAsset(prefab.transform);
-            mLoaded[path + ":" + typeof(GameObject).Name] = prefab;
+            mLoaded[Path.Combine(mFolder, path) + ":" + typeof(GameObject).Name] = prefab;
         }
 
         static void MarkAsset(Transform t)
@@ -160,7 +160,7 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
-            string key = path + ":" + type.Name;
+            string key = Path.Combine(mFolder, path) + ":" + type.Name;
             if (mLoaded.TryGetValue(key, out Object found))
                 return found;
             string dir = Path.Combine(mFolder, Path.GetDirectoryName(path));
