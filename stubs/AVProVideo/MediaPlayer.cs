@@ -59,7 +59,7 @@ namespace RenderHeads.Media.AVProVideo
         public void Play() { mPlaying = true; mPaused = false; }
         public void Pause() { if (mPlaying) { mPlaying = false; mPaused = true; } }
         public bool IsPaused() { return mPaused; }
-        public void Stop() { mPlaying = false; }
+        public void Stop() { mPlaying = false; mPaused = false; }
         public void Rewind() { mTime = 0; }
         public bool IsPlaying() { return mPlaying; }
         public float GetCurrentTimeMs() { return mTime * 1000; }
