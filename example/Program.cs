@@ -199,7 +199,11 @@ static class Program
             Console.WriteLine("video: " + player.videoPath + (player.Control.IsPlaying() ? " playing " : " paused ")
                 + (player.Control.GetCurrentTimeMs() / 1000).ToString("F1") + " s, subtitles: " + (player.subtitlesPath ?? "none"));
         if (t.GetComponent<Rigidbody>() != null && t.GetComponent<Rigidbody>().constraints != RigidbodyConstraints.FreezeAll)
+        {
             Console.WriteLine(path + " at " + t.position + " moving " + t.GetComponent<Rigidbody>().velocity);
+            if (t.GetComponent<OmbreAuSol>() != null)
+                Console.WriteLine(path + " shadow at " + t.GetComponent<OmbreAuSol>().shadowObject.transform.position);
+        }
         for (int i = 0; i < t.childCount; i++)
         {
             Transform child = t.GetChild(i);

@@ -197,7 +197,7 @@ static class Scene
             Transform t = Ui(language.ToString(), parent, typeof(Button), typeof(Flag));
             t.GetComponent<Flag>().flag = language;
             t.GetComponent<Flag>().from = from;
-            Ui("Select", t).gameObject.SetActive(false);
+            Ui("Select", t, typeof(Image)).gameObject.SetActive(false);
         }
     }
 

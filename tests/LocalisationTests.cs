@@ -11,11 +11,13 @@ public class LocalisationTests
         Host host = new Host();
         string output = host.Run("wait 1\nscreen\nclick Canvas/SelectLanguage/German\nwait 1\nscreen\n");
         Assert.Contains("Canvas/SelectLanguage/Titre: Choisissez votre langue", output);
+        Assert.Contains("Canvas/SelectLanguage/French/Select [image none]", output);
         Assert.Equal("Ihre Ergebnisse der OPS Challenge", Host.Shown(output, "Canvas/AfterEvent/Titre"));
         Assert.DoesNotContain("Check Lang Error", output);
 
         string restart = host.Run("wait 1\nscreen\n");
         Assert.Equal("Wählen Sie Ihre Sprache", Host.Shown(restart, "Canvas/SelectLanguage/Titre"));
+        Assert.Equal("Canvas/SelectLanguage/German/Select [image none]", Assert.Single(restart.Split('\n'), l => l.EndsWith("/Select [image none]")));
     }
 
     [Fact]
