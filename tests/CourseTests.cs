@@ -7,9 +7,6 @@ using Xunit;
 // The event day's course, played through the example host at the date of 2017
 public class CourseTests
 {
-    const string Start = "wait 1\nclick Canvas/SelectLanguage/English\nwait 1\n";
-    const string Video = "Canvas/DuringEvent/Video/VideoContent/";
-    const string Items = "Canvas/DuringEvent/Quizz/Background/Scroll View/Viewport/Content/Layout/QuizzItem(Clone)#";
 
     static string Jump(int item) { return "key Space\nclick Canvas/DebugState/DebugStateItem(Clone)#" + item + "\nwait 1\n"; }
 
@@ -21,7 +18,7 @@ public class CourseTests
     // Training, then a game of these throws, ended by a right click
     static string Game(params bool[] throws)
     {
-        StringBuilder s = new StringBuilder(Start + "wait 6\nclick " + Video + "UI/ButtonContinuer\nwait 1\nclick GAME/Root/Canvas/Explain\nwait 2\n");
+        StringBuilder s = new StringBuilder(Host.Start + "wait 6\nclick " + Host.Video + "UI/ButtonContinuer\nwait 1\nclick GAME/Root/Canvas/Explain\nwait 2\n");
         for (int i = 0; i < 3; i++)
             s.Append(Throw(false));
         s.Append("wait 1.5\nclick GAME/Root/Canvas/ButtonStartGame\nwait 1.5\n");
@@ -33,15 +30,15 @@ public class CourseTests
     [Fact]
     public void AVideoPausesResumesFollowsTheLanguageAndEndsOnItsButtons()
     {
-        string output = new Host().Run(Start + "wait 1\nclick " + Video + "BigButton\nwait 1\nscreen\nclick " + Video + "BigButton\nwait 1\n"
+        string output = new Host().Run(Host.Start + "wait 1\nclick " + Host.Video + "BigButton\nwait 1\nscreen\nclick " + Host.Video + "BigButton\nwait 1\n"
             + "click Canvas/DuringEvent/Topbar/ButtonParam\nwait 0.5\nclick Canvas/DuringEvent/Parameters/Layout/German\nwait 0.5\nscreen\n"
-            + "click Canvas/DuringEvent/Parameters/Layout/ButtonSortir\nwait 4\nscreen\nclick " + Video + "UI/ButtonRevoir\nwait 0.5\nscreen\n"
-            + "wait 5\nclick " + Video + "UI/ButtonContinuer\nwait 1\n", Host.EventDay);
+            + "click Canvas/DuringEvent/Parameters/Layout/ButtonSortir\nwait 4\nscreen\nclick " + Host.Video + "UI/ButtonRevoir\nwait 0.5\nscreen\n"
+            + "wait 5\nclick " + Host.Video + "UI/ButtonContinuer\nwait 1\n", Host.EventDay);
         string[] screens = output.Split("--- screen");
         Assert.Matches("video: pablo1.mp4 paused [0-9.]+ s, subtitles: SRT/pablo1/pablo1_English.srt", screens[1]);
-        Assert.Contains(Video + "UI_Play [image", screens[1]);
+        Assert.Contains(Host.Video + "UI_Play [image", screens[1]);
         Assert.Matches("video: pablo1.mp4 playing [0-9.]+ s, subtitles: SRT/pablo1/pablo1_German.srt", screens[2]);
-        Assert.Contains(Video + "UI/ButtonRevoir [button]", screens[3]);
+        Assert.Contains(Host.Video + "UI/ButtonRevoir [button]", screens[3]);
         Assert.DoesNotContain("ButtonPrecedent", screens[3]);
         Assert.Contains("video: pablo1.mp4 playing 0.5 s", screens[4]);
         Assert.Contains("DuringEventLogic SetState : Game", output);
@@ -51,32 +48,32 @@ public class CourseTests
     public void AQuizNeedsEveryGoodAnswerKeepsTheChoicesAcrossLanguagesAndRestartsOnAWrongOne()
     {
         string debug = string.Concat(Enumerable.Repeat(Host.Debug, 11));
-        string output = new Host().Run(Start + debug + Jump(6) + "click Canvas/DuringEvent/Resultats/ButtonEtude3\n" + Jump(21)
-            + "click " + Items + "1/Value/Button\nwait 0.5\nscreen\nwait 0.5\n"
-            + "click " + Items + "3/ButtonInfos/Button\nwait 0.5\nscreen\nclick Canvas/DuringEvent/Popup/Background/ButtonSortir\nwait 0.5\n"
+        string output = new Host().Run(Host.Start + debug + Jump(6) + "click Canvas/DuringEvent/Resultats/ButtonEtude3\n" + Jump(21)
+            + "click " + Host.Items + "1/Value/Button\nwait 0.5\nscreen\nwait 0.5\n"
+            + "click " + Host.Items + "3/ButtonInfos/Button\nwait 0.5\nscreen\nclick Canvas/DuringEvent/Popup/Background/ButtonSortir\nwait 0.5\n"
             + "click Canvas/DuringEvent/Quizz/Background/ButtonResume\nwait 0.5\nscreen\nclick Canvas/DuringEvent/Popup/Background/ButtonSortir\nwait 0.5\n"
             + "click Canvas/DuringEvent/Topbar/ButtonParam\nwait 0.5\nclick Canvas/DuringEvent/Parameters/Layout/French\nwait 0.5\nscreen\n"
-            + "click Canvas/DuringEvent/Parameters/Layout/ButtonSortir\nwait 0.5\nclick " + Items + "2/Value/Button\nwait 1.5\n"
-            + Jump(23) + "click " + Items + "2/Value/Button\nwait 0.3\nscreen\nwait 1.2\nscreen\n", Host.EventDay);
+            + "click Canvas/DuringEvent/Parameters/Layout/ButtonSortir\nwait 0.5\nclick " + Host.Items + "2/Value/Button\nwait 1.5\n"
+            + Jump(23) + "click " + Host.Items + "2/Value/Button\nwait 0.3\nscreen\nwait 1.2\nscreen\n", Host.EventDay);
         string[] screens = output.Split("--- screen");
         Assert.Contains("StartQuizz idx=1  etude=2", output);
-        Assert.Contains(Items + "1/Value [image quizz_reponse_vert]", screens[1]);
+        Assert.Contains(Host.Items + "1/Value [image quizz_reponse_vert]", screens[1]);
         Assert.Contains("Canvas/DuringEvent/Quizz/Ok [image", screens[1]);
         Assert.DoesNotContain("VideoFelicitationsQuizz2", screens[1]);
         Assert.Contains("Canvas/DuringEvent/Popup/Texte: Too complex, and nobody reads or uses it.", screens[2]);
         Assert.Contains("Canvas/DuringEvent/Popup/Texte: A good KPI", screens[3]);
         Assert.Contains("Canvas/DuringEvent/Quizz/Background/Text: Qu'est-ce qu'un bon indicateur", screens[4]);
         Assert.Contains("DuringEventLogic SetState : VideoFelicitationsQuizz2", output);
-        Assert.Contains(Items + "2/Value [image quizz_reponse_rouge]", screens[5]);
+        Assert.Contains(Host.Items + "2/Value [image quizz_reponse_rouge]", screens[5]);
         Assert.Contains("Canvas/DuringEvent/Quizz/Bad [image", screens[5]);
         Assert.Contains("DuringEventLogic SetState avec meme state: Quiz3", output);
-        Assert.Contains(Items + "2/Value [image none]", screens[6]);
+        Assert.Contains(Host.Items + "2/Value [image none]", screens[6]);
     }
 
     [Fact]
     public void AWrongPosterShowsBadAndStaysTheRightOneMovesOnAndRevoirGoesBack()
     {
-        string output = new Host().Run(Start + Jump(8) + "screen\nsee IntroElise_maturite\nwait 0.3\nscreen\nwait 2\n"
+        string output = new Host().Run(Host.Start + Jump(8) + "screen\nsee IntroElise_maturite\nwait 0.3\nscreen\nwait 2\n"
             + "see IntroElise_performance\nwait 0.3\nscreen\nwait 2\n" + Jump(8) + "click Canvas/Scan/ButtonRevoir\nwait 1\n", Host.EventDay);
         string[] screens = output.Split("--- screen");
         Assert.Contains("Canvas/Scan/ZoneTexte/Text: Find Elise's poster about performance and scan it.", screens[1]);

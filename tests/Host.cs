@@ -11,6 +11,9 @@ public class Host
 {
     public const string Before = "2017-02-20 10:00:00", EventDay = "2017-02-28 10:00:00";
     public const string Debug = "click Canvas/ButtonDEBUG\n";
+    public const string Start = "wait 1\nclick Canvas/SelectLanguage/English\nwait 1\n";
+    public const string Video = "Canvas/DuringEvent/Video/VideoContent/";
+    public const string Items = "Canvas/DuringEvent/Quizz/Background/Scroll View/Viewport/Content/Layout/QuizzItem(Clone)#";
 
     public readonly string Data = Path.Combine(Path.GetTempPath(), "ops-" + Guid.NewGuid().ToString("N"));
 

@@ -5,14 +5,12 @@ using Xunit;
 // The phases around the event day, the debug tools, the saved progression and the whole course
 public class PhasesTests
 {
-    const string Start = "wait 1\nclick Canvas/SelectLanguage/English\nwait 1\n";
-    const string Continuer = "click Canvas/DuringEvent/Video/VideoContent/UI/ButtonContinuer\n";
-    const string Items = "Canvas/DuringEvent/Quizz/Background/Scroll View/Viewport/Content/Layout/QuizzItem(Clone)#";
+    const string Continuer = "click " + Host.Video + "UI/ButtonContinuer\n";
 
     [Fact]
     public void BeforeTheDayTheCountdownRunsAndPlayNowStartsTheEvent()
     {
-        string output = new Host().Run(Start + "screen\nclick Canvas/BeforeEvent/ButtonPlayNow\nwait 1\n", Host.Before);
+        string output = new Host().Run(Host.Start + "screen\nclick Canvas/BeforeEvent/ButtonPlayNow\nwait 1\n", Host.Before);
         Assert.Equal("07", Host.Shown(output, "Canvas/BeforeEvent/Panneau/RemainingTime_d"));
         Assert.Equal("13", Host.Shown(output, "Canvas/BeforeEvent/Panneau/RemainingTime_h"));
         Assert.Equal("59", Host.Shown(output, "Canvas/BeforeEvent/Panneau/RemainingTime_m"));
@@ -25,7 +23,7 @@ public class PhasesTests
     public void ElevenQuickTapsShowTheDebugButtonsAndTenDoNot()
     {
         string ten = string.Concat(Enumerable.Repeat(Host.Debug, 10));
-        string output = new Host().Run(Start + ten + "screen\n" + Host.Debug + "screen\nclick Canvas/BeforeEvent/ButtonSetAfterEvent\nwait 1\n", Host.Before);
+        string output = new Host().Run(Host.Start + ten + "screen\n" + Host.Debug + "screen\nclick Canvas/BeforeEvent/ButtonSetAfterEvent\nwait 1\n", Host.Before);
         string[] screens = output.Split("--- screen");
         Assert.DoesNotContain("ButtonSetEventNow", screens[1]);
         Assert.Contains("Canvas/BeforeEvent/ButtonSetEventNow [button]", screens[2]);
@@ -38,13 +36,13 @@ public class PhasesTests
     public void AStepIsSavedAndALaterStartResumesThereUntilReinit()
     {
         Host host = new Host();
-        host.Run(Start + "key Space\nclick Canvas/DebugState/DebugStateItem(Clone)#17\nwait 1\n", Host.EventDay);
-        string resumed = host.Run(Start + "screen\nclick Canvas/DuringEvent/Topbar/ButtonParam\nwait 0.5\nclick Canvas/DuringEvent/Parameters/Layout/ButtonReinit\nwait 1\nscreen\n", Host.EventDay);
+        host.Run(Host.Start + "key Space\nclick Canvas/DebugState/DebugStateItem(Clone)#17\nwait 1\n", Host.EventDay);
+        string resumed = host.Run(Host.Start + "screen\nclick Canvas/DuringEvent/Topbar/ButtonParam\nwait 0.5\nclick Canvas/DuringEvent/Parameters/Layout/ButtonReinit\nwait 1\nscreen\n", Host.EventDay);
         string[] screens = resumed.Split("--- screen");
         Assert.Contains("video: elise2.mp4 playing", screens[1]);
         Assert.Contains("video: pablo1.mp4 playing", screens[2]);
         Assert.DoesNotContain("Parameters", screens[2]);
-        string again = host.Run(Start, Host.EventDay);
+        string again = host.Run(Host.Start, Host.EventDay);
         Assert.Contains("DuringEventLogic SetState : VideoIntroParcours", again);
     }
 
@@ -52,8 +50,8 @@ public class PhasesTests
     public void TheWholeCourseRunsFromTheFirstVideoToTheEndPage()
     {
         string throws = string.Concat(Enumerable.Repeat("drag 540 400 540 1000 0.3\nwait 0.3\ncontact Sol\nwait 1.6\n", 3));
-        string quizz = "wait 1\nclick " + Items + "1/Value/Button\nwait 1.5\nclick " + Items + "3/Value/Button\nwait 1.5\nwait 6\n" + Continuer;
-        string script = Start + "wait 6\n" + Continuer + "wait 1\nclick GAME/Root/Canvas/Explain\nwait 2\n" + throws
+        string quizz = "wait 1\nclick " + Host.Items + "1/Value/Button\nwait 1.5\nclick " + Host.Items + "3/Value/Button\nwait 1.5\nwait 6\n" + Continuer;
+        string script = Host.Start + "wait 6\n" + Continuer + "wait 1\nclick GAME/Root/Canvas/Explain\nwait 2\n" + throws
             + "wait 1.5\nclick GAME/Root/Canvas/ButtonStartGame\nwait 1.5\ndrag 540 400 540 1000 0.3\ncontact CorbeilleColliderFond\nwait 1.6\nmouse 1 540 960\nwait 8\n"
             + "click Canvas/DuringEvent/Resultats/ButtonContinuer\nwait 6\nsee IntroElise_performance\nwait 8\nsee IntroElise_maturite\nwait 8\n" + Continuer
             + "wait 1\nsee Definition1\nwait 8\nsee Definition2\nwait 8\nsee Definition3\nwait 8\n" + Continuer + "wait 6\n" + Continuer

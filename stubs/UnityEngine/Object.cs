@@ -187,6 +187,9 @@ namespace UnityEngine
 
             List<Component> snapshot = new List<Component>(mComponents);
             foreach (Component c in snapshot)
+                if (c is Rigidbody rb && IsAlive(rb))
+                    rb.Step(Time.Step);
+            foreach (Component c in snapshot)
                 if (c is MonoBehaviour mb && !mb.mStarted && IsAlive(mb))
                     StartBehaviour(mb);
             foreach (Component c in snapshot)
@@ -215,9 +218,6 @@ namespace UnityEngine
                     Call(mb, "OnGUI", null);
             GUI.mPressed = null;
 
-            foreach (Component c in snapshot)
-                if (c is Rigidbody rb && IsAlive(rb))
-                    rb.Step(Time.Step);
 
             foreach (Object o in mToDestroy.ToArray())
                 DestroyNow(o);
