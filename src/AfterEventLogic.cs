@@ -13,7 +13,6 @@ public class AfterEventLogic
 		Init
 	}
 
-	static eState mState = eState.Nothing;
 	static Text mTextPerformance;
 	static Text mTextMaturite;
 
@@ -30,7 +29,6 @@ public class AfterEventLogic
 	public static void SetState(eState st)
 	{
 		Debug.Log ("AfterEventLogic SetState : " + st);
-		mState = st;
 
 		if(st == eState.Init)
 		{

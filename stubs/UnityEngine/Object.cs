@@ -49,8 +49,6 @@ namespace UnityEngine
         internal bool mActive = true;
         internal bool mIsAsset;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;

@@ -45,7 +45,6 @@ namespace UnityEngine
     {
         public Vector3 relativeVelocity;
         public Collider collider;
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public struct Ray
@@ -134,13 +133,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public bool isPlaying;
-
-        public void Play()
-        {
-            isPlaying = true;
-            Console.WriteLine("ENGINE: sound " + name);
-        }
+        public void Play() { Console.WriteLine("ENGINE: sound " + name); }
     }
 
     public class ParticleSystem : Component
