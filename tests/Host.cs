@@ -37,8 +37,7 @@ public class Host
     // The text of that path on the last screen printed
     public static string Shown(string output, string path)
     {
-        string screen = output.Substring(output.LastIndexOf("--- screen"));
-        string line = screen.Split('\n').FirstOrDefault(l => l.StartsWith(path + ": "));
+        string line = LastScreen(output).Split('\n').FirstOrDefault(l => l.StartsWith(path + ": "));
         return line == null ? null : line.Substring(path.Length + 2);
     }
 
