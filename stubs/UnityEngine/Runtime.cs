@@ -148,7 +148,7 @@ namespace UnityEngine
             prefab.transform.SetParent(null);
             Engine.mRoots.Remove(prefab);
             MarkAsset(prefab.transform);
-            mLoaded[Path.Combine(mFolder, path) + ":" + typeof(GameObject).Name] = prefab;
+            mLoaded[Key(path, typeof(GameObject))] = prefab;
         }
 
         static void MarkAsset(Transform t)
@@ -158,9 +158,11 @@ namespace UnityEngine
                 MarkAsset(child);
         }
 
+        static string Key(string path, Type type) { return Path.Combine(mFolder, path) + ":" + type.Name; }
+
         public static Object Load(string path, Type type)
         {
-            string key = Path.Combine(mFolder, path) + ":" + type.Name;
+            string key = Key(path, type);
             if (mLoaded.TryGetValue(key, out Object found))
                 return found;
             string dir = Path.Combine(mFolder, Path.GetDirectoryName(path));
