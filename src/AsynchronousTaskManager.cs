@@ -172,7 +172,11 @@ public class AsynchronousTaskManager : MonoBehaviour
 
         public void AskToTerminateSubTask(string subId)
         {
-            subTasks[subId].terminateState = cSubItem.eState.AskToTerminate;
+            // Deja terminee : deja decomptee
+            if (subTasks[subId].terminateState != cSubItem.eState.Terminate)
+            {
+                subTasks[subId].terminateState = cSubItem.eState.AskToTerminate;
+            }
         }
 
         // ---------------------------------------------------------------------------------------
@@ -196,7 +200,8 @@ public class AsynchronousTaskManager : MonoBehaviour
             {
                 int concurentCount = 0;
 
-                foreach (KeyValuePair<string, cSubItem> subTask in subTasks)
+                // Copie : un callback peut ajouter une sous-tache
+                foreach (KeyValuePair<string, cSubItem> subTask in new List<KeyValuePair<string, cSubItem>>(subTasks))
                 {
                     if (subTask.Value.terminateState != cSubItem.eState.Terminate && concurentCount < maxSubtaskSimultaneously)
                     {
@@ -272,6 +277,8 @@ public class AsynchronousTaskManager : MonoBehaviour
             {
                 mTaskDic[mainId].ClearAllSubTask();
                 mTaskDic[mainId].SetProcessTaskConsecutively(processTaskConsecutively);
+                mTaskDic[mainId].state = eItemState.NotStarted;
+                mTaskDic[mainId].remainingToProcess = 0;
             }
 
             if(mTaskDic[mainId].state == eItemState.Processing) {

@@ -269,21 +269,25 @@ public class DuringEventLogic
 		mPageResultats.transform.FindChild("ButtonEtude1").GetComponent<Button>().onClick.AddListener(()=>
 		{
 			mIndexEtudeDeCas = 0;
+			PlayerPrefs.SetInt(Settings.KeyUserEtudeDeCas,mIndexEtudeDeCas);
 		});
 
 		mPageResultats.transform.FindChild("ButtonEtude2").GetComponent<Button>().onClick.AddListener(()=>
 		{
 			mIndexEtudeDeCas = 1;
+			PlayerPrefs.SetInt(Settings.KeyUserEtudeDeCas,mIndexEtudeDeCas);
 		});
 
 		mPageResultats.transform.FindChild("ButtonEtude3").GetComponent<Button>().onClick.AddListener(()=>
 		{
 			mIndexEtudeDeCas = 2;
+			PlayerPrefs.SetInt(Settings.KeyUserEtudeDeCas,mIndexEtudeDeCas);
 		});
 
 		mPageResultats.transform.FindChild("ButtonEtude4").GetComponent<Button>().onClick.AddListener(()=>
 		{
 			mIndexEtudeDeCas = 3;
+			PlayerPrefs.SetInt(Settings.KeyUserEtudeDeCas,mIndexEtudeDeCas);
 		});
 
 		mParameters.transform.FindChild ("Layout/ButtonSortir").GetComponent<Button>().onClick.AddListener(()=>

@@ -127,7 +127,7 @@ public class Effect_CrossFade : EffectBase
                     {
                         if (!mCallback(1, (mType == eType.In) ? 1 : 0, mPreviousProgress, eFrameType.End))
                         {
-                            Terminate(true);
+                            Terminate(false); // End deja envoye
                         }
                     }
                 }

@@ -124,7 +124,7 @@ public class Effect_ImageUIFade : EffectBase
                     {
                         if (!mCallback(1, color.a, mPreviousProgress, eFrameType.End))
                         {
-                            Terminate(true);
+                            Terminate(false); // End deja envoye
                         }
                     }
                 }

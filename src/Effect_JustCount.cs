@@ -91,7 +91,7 @@ public class Effect_JustCount : EffectBase
                     {
                         if (!mCallback(1, (mType == eType.In) ? 1 : 0, mPreviousProgress, eFrameType.End))
                         {
-                            Terminate(true);
+                            Terminate(false); // End deja envoye
                         }
                     }
                 }

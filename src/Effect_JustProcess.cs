@@ -31,7 +31,10 @@ public class Effect_JustProcess : EffectBase
                 {
                     if (mFirstFrameSent == false)
                     {
-                        mCallback(0, mElapsedTime, 0, eFrameType.First);
+                        if (mCallback(0, mElapsedTime, 0, eFrameType.First) == false)
+                        {
+                            Terminate(true);
+                        }
                         mFirstFrameSent = true;
                     }
                     else if (mCallback(0, mElapsedTime, 0, eFrameType.Normal) == false)

@@ -392,7 +392,7 @@ public class PaperLaunch
             PlaceNewBall();
         }
 
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (Input.GetKeyDown(KeyCode.Space) && mCurrentBall != null)
         {
             if (mAnimating)
             {
@@ -409,6 +409,8 @@ public class PaperLaunch
             }
 
             Launch( force, mStartLaucnh.transform.forward, cbOnFirstCollision, cbOnSucess);
+
+            mCurrentBall = null;
         }
 
         if (Input.GetMouseButton(0))
@@ -591,6 +593,7 @@ public class PaperLaunch
                         if (type == EffectBase.eFrameType.End)
                         {
                             mCorbeille.transform.position = posDest;
+                            mCorbeille.transform.rotation = whoIsAnimated.transform.rotation;
 
 
                             if (cbEnd != null)

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// UITools and EffectsPro, run frame by frame in this process
+// UITools, EffectsPro and the task manager, run frame by frame in this process
 public class EffectsTests
 {
     static void Run(float seconds)
@@ -177,6 +177,60 @@ public class EffectsTests
         Run(0.6f);
         Assert.Equal(1, ends);
         Assert.Equal(0, killedEnds);
+    }
+
+    // A main task whose subtasks end on these frames
+    static void Task(string id, params int[] lastFrames)
+    {
+        AsynchronousTaskManager.CreateMainTask(id);
+        for (int i = 0; i < lastFrames.Length; i++)
+        {
+            int last = lastFrames[i];
+            AsynchronousTaskManager.AddSubTask(id, "S" + i, (s, frame, t, d) => frame >= last ? AsynchronousTaskManager.eSubTaskReturn.Terminate : AsynchronousTaskManager.eSubTaskReturn.ContinuToExecute, null);
+        }
+    }
+
+    [Fact]
+    public void AMainTaskCallsBackOnceAllItsSubTasksHaveEndedHoweverTheyEnd()
+    {
+        int ends = 0;
+        // asked to end after it has ended
+        Task("Ended", 1, 6);
+        AsynchronousTaskManager.StartMainTask("Ended", id => ends++);
+        Run(0.1f);
+        AsynchronousTaskManager.AskToTerminateSubTask("Ended", "S0");
+        Run(0.3f);
+        Assert.Equal(1, ends);
+
+        // killed, then created again before the next update, started at once or a frame later
+        for (int late = 0; late < 2; late++)
+        {
+            Task("Again", 100);
+            AsynchronousTaskManager.StartMainTask("Again", id => ends += 10);
+            Run(0.1f);
+            AsynchronousTaskManager.KillMainTask("Again");
+            Task("Again", 2);
+            if (late == 1)
+                Engine.Frame();
+            AsynchronousTaskManager.StartMainTask("Again", id => ends++);
+            Run(0.2f);
+        }
+        Assert.Equal(3, ends);
+
+        // a subtask that adds another to its own task
+        bool other = false;
+        AsynchronousTaskManager.CreateMainTask("Adds");
+        AsynchronousTaskManager.AddSubTask("Adds", "A", (s, frame, t, d) =>
+        {
+            AsynchronousTaskManager.AddSubTask("Adds", "C", (s2, f2, t2, d2) => AsynchronousTaskManager.eSubTaskReturn.Terminate, null);
+            return AsynchronousTaskManager.eSubTaskReturn.Terminate;
+        }, null);
+        AsynchronousTaskManager.AddSubTask("Adds", "B", (s, frame, t, d) => { other = true; return AsynchronousTaskManager.eSubTaskReturn.Terminate; }, null);
+        AsynchronousTaskManager.StartMainTask("Adds", id => ends++);
+        Engine.Frame();
+        Assert.True(other);
+        Run(0.2f);
+        Assert.Equal(4, ends);
     }
 
     [Fact]
