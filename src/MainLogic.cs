@@ -65,13 +65,6 @@ public class MainLogic
 
 	public static string mUniqueID = string.Empty;
 
-	static UnityEngine.Events.UnityAction gg;
-	static UnityEngine.Events.UnityAction gh;
-	static UnityEngine.Events.UnityAction gi;
-	static UnityEngine.Events.UnityAction gj;
-	static UnityEngine.Events.UnityAction gk;
-	static UnityEngine.Events.UnityAction gl;
-
 	public static void Init()
 	{
 		mUniqueID = PlayerPrefs.GetString("UniqueID", string.Empty);
@@ -167,11 +160,11 @@ public class MainLogic
 		mCanvas.transform.FindChild("ButtonDEBUG").GetComponent<Button>().onClick.AddListener(
 			() =>
 			{
-				float tt = Time.time - timeOfLastPress;
+				float timeSinceLastPress = Time.time - timeOfLastPress;
 
 				if (pressCount == 0) timeOfLastPress = Time.time;
 
-				if(tt < 1.0f)
+				if(timeSinceLastPress < 1.0f)
 				{
 					pressCount += 1;
 				}
