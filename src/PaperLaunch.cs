@@ -186,14 +186,14 @@ public class PaperLaunch
         mState = eState.Nothing;
         mCallbackEndGame = cbEnd;
 
-        mCompteurPerformance.GetComponent<Image>().sprite = (Sprite)Resources.Load<Sprite>("Textures/GAME/compteur_performance_" + language);
-        mCompteurMaturite.GetComponent<Image>().sprite = (Sprite)Resources.Load<Sprite>("Textures/GAME/compteur_maturite_" + language);
+        mCompteurPerformance.GetComponent<Image>().sprite = Resources.Load<Sprite>("Textures/GAME/compteur_performance_" + language);
+        mCompteurMaturite.GetComponent<Image>().sprite = Resources.Load<Sprite>("Textures/GAME/compteur_maturite_" + language);
     }
 
     public static void UpdateGameIfLanguageChange(string language)
     {
-        mCompteurPerformance.GetComponent<Image>().sprite = (Sprite)Resources.Load<Sprite>("Textures/GAME/compteur_performance_" + language);
-        mCompteurMaturite.GetComponent<Image>().sprite = (Sprite)Resources.Load<Sprite>("Textures/GAME/compteur_maturite_" + language);
+        mCompteurPerformance.GetComponent<Image>().sprite = Resources.Load<Sprite>("Textures/GAME/compteur_performance_" + language);
+        mCompteurMaturite.GetComponent<Image>().sprite = Resources.Load<Sprite>("Textures/GAME/compteur_maturite_" + language);
     }
 
     public static void Process()
@@ -333,8 +333,7 @@ public class PaperLaunch
 
                     if (mLaunchCount > 0)
                     {
-                        float rawPerf = (float) mSuccesLaunchCount / (float)mLaunchCount;
-                        mCurrentPerformance = rawPerf;
+                        mCurrentPerformance = (float) mSuccesLaunchCount / mLaunchCount;
                     }
 
                     if (mElapsedTime > 0)
@@ -470,11 +469,10 @@ public class PaperLaunch
 
                 float mapped = ((clampSpeed - limit1) / (limit2 - limit1)) * (limit4 - limit3) + limit3;
 
-                float goodValueYes = mCurrentTarget.mAuthorizedDepassementFromIdealSpeedValue;
-                float mappedThen = mapped;
-                if (Mathf.Abs(mapped - mCurrentTarget.mIdealForce) < goodValueYes)
+                float force = mapped;
+                if (Mathf.Abs(mapped - mCurrentTarget.mIdealForce) < mCurrentTarget.mAuthorizedDepassementFromIdealSpeedValue)
                 {
-                    mappedThen = mCurrentTarget.mIdealForce;
+                    force = mCurrentTarget.mIdealForce;
                 }
 
                 mTextDebug.text =
@@ -497,7 +495,7 @@ public class PaperLaunch
                     {
                         cbLaunch(mCurrentBall);
                     }
-                    Launch(mappedThen, mStartLaucnh.transform.forward, cbOnFirstCollision, cbOnSucess);
+                    Launch(force, mStartLaucnh.transform.forward, cbOnFirstCollision, cbOnSucess);
 
                     mCurrentBall = null;
                 } 
@@ -546,12 +544,10 @@ public class PaperLaunch
 
     public static string BuildStringTime(float time)
     {
-        string strRet = string.Empty;
         int min = (int)(time / 60);
         int sec = (int)(time - min * 60);
 
-        strRet =(min < 10 ? "0" : string.Empty) + min + (sec < 10 ? "0" : string.Empty) + sec;
-        return strRet;
+        return (min < 10 ? "0" : string.Empty) + min + (sec < 10 ? "0" : string.Empty) + sec;
     }
 
 
