@@ -727,7 +727,7 @@ public class PaperLaunch
 
             case eState.Explain:
                 {
-                    UITools.ShowFadingAnimated(mExplain, true, 0.3f, null);
+                    UITools.ShowFadingAnimated(mExplain, true, Settings.PageFadeDuration, null);
 
                     PlaceCameraOnInitPos(false, null);
                 }
@@ -738,8 +738,8 @@ public class PaperLaunch
                     RemoveAllBalls();
 
 
-                    UITools.ShowFadingAnimated(mBlack, true, 0.3f, null);
-                    UITools.ShowFadingAnimated(mExplain, false, 0.3f, ()=> {
+                    UITools.ShowFadingAnimated(mBlack, true, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mExplain, false, Settings.PageFadeDuration, ()=> {
 
                         SetState(eState.Training);
                     });
@@ -751,11 +751,11 @@ public class PaperLaunch
                     mTrainingBallsRemaining = Settings.TrainingBalls;
                     mTextScore.text = string.Empty + mTrainingBallsRemaining;
 
-                    UITools.ShowFadingAnimated(mBlack, false, 0.3f, null);
-                    UITools.ShowFadingAnimated(mCompteurBalles, true, 0.3f, null);
-                    UITools.ShowFadingAnimated(mCompteurMaturite, true, 0.3f, null);
-                    UITools.ShowFadingAnimated(mCompteurPerformance, true, 0.3f, null);
-                    UITools.ShowFadingAnimated(mTimeDisplay, true, 0.3f, null);
+                    UITools.ShowFadingAnimated(mBlack, false, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mCompteurBalles, true, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mCompteurMaturite, true, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mCompteurPerformance, true, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mTimeDisplay, true, Settings.PageFadeDuration, null);
                     SetTarget(0, false, null);
 
 
@@ -782,12 +782,12 @@ public class PaperLaunch
                     RemoveAllBalls();
 
 
-                    UITools.ShowFadingAnimated(mBlack, true, 0.3f, null);
-                    UITools.ShowFadingAnimated(mCompteurBalles, false, 0.3f, null);
-                    UITools.ShowFadingAnimated(mCompteurMaturite, false, 0.3f, null);
-                    UITools.ShowFadingAnimated(mCompteurPerformance, false, 0.3f, null);
-                    UITools.ShowFadingAnimated(mTimeDisplay, false, 0.3f, null);
-                    UITools.ShowFadingAnimated(mButtonStartGame, true, 0.3f, null);
+                    UITools.ShowFadingAnimated(mBlack, true, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mCompteurBalles, false, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mCompteurMaturite, false, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mCompteurPerformance, false, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mTimeDisplay, false, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mButtonStartGame, true, Settings.PageFadeDuration, null);
 
 
                     PlaceCameraOnInitPos(true, () =>
@@ -809,15 +809,15 @@ public class PaperLaunch
                     mSuccesLaunchCount = 0;
 
                     mButtonStartTraining.SetActive(false);
-                    UITools.ShowFadingAnimated(mButtonStartGame, false, 0.3f, null);
+                    UITools.ShowFadingAnimated(mButtonStartGame, false, Settings.PageFadeDuration, null);
 
                     mGameRemainingTime = Settings.GameDuration;
                     mTextScore.text = string.Empty + mSuccesLaunchCount;
-                    UITools.ShowFadingAnimated(mBlack, false, 0.3f, null);
-                    UITools.ShowFadingAnimated(mCompteurBalles, true, 0.3f, null);
-                    UITools.ShowFadingAnimated(mCompteurMaturite, true, 0.3f, null);
-                    UITools.ShowFadingAnimated(mCompteurPerformance, true, 0.3f, null);
-                    UITools.ShowFadingAnimated(mTimeDisplay, true, 0.3f, null);
+                    UITools.ShowFadingAnimated(mBlack, false, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mCompteurBalles, true, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mCompteurMaturite, true, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mCompteurPerformance, true, Settings.PageFadeDuration, null);
+                    UITools.ShowFadingAnimated(mTimeDisplay, true, Settings.PageFadeDuration, null);
 
                     SetTarget(mCurrentTargetIndex, false, null);
 
