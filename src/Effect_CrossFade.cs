@@ -57,7 +57,7 @@ public class Effect_CrossFade : EffectBase
                 {
                     float progress = mStartValue + (1 - mStartValue) * mElapsedTime / mDuration;
 
-                    float lin = Mathf.Sin(progress * Mathf.PI / 2);
+                    float smoothOut = Mathf.Sin(progress * Mathf.PI / 2);
                     float smoothIn = 1 + Mathf.Cos(progress * Mathf.PI / 2 + Mathf.PI);
                     float smoothInOut = (1 + Mathf.Cos(progress * Mathf.PI + Mathf.PI)) / 2;
 
@@ -75,7 +75,7 @@ public class Effect_CrossFade : EffectBase
                             amValue = smoothInOut;
                             break;
                         case eAmortissement.SmoothOut:
-                            amValue = lin;
+                            amValue = smoothOut;
                             break;
                     }
 

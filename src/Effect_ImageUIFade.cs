@@ -49,7 +49,7 @@ public class Effect_ImageUIFade : EffectBase
                 {
                     float progress = mElapsedTime / mDuration;
 
-                    float lin = Mathf.Sin(progress * Mathf.PI / 2);
+                    float smoothOut = Mathf.Sin(progress * Mathf.PI / 2);
                     float smoothIn = 1 + Mathf.Cos(progress * Mathf.PI / 2 + Mathf.PI);
                     float smoothInOut = (1 + Mathf.Cos(progress * Mathf.PI + Mathf.PI)) / 2;
 
@@ -68,7 +68,7 @@ public class Effect_ImageUIFade : EffectBase
                             alpha = smoothInOut;
                             break;
                         case eAmortissement.SmoothOut:
-                            alpha = lin;
+                            alpha = smoothOut;
                             break;
                     }
 

@@ -31,7 +31,7 @@ public class Effect_JustCount : EffectBase
                 {
                     float progress = mElapsedTime / mDuration + mStartValue;
 
-                    float lin = Mathf.Sin(progress * Mathf.PI / 2);
+                    float smoothOut = Mathf.Sin(progress * Mathf.PI / 2);
                     float smoothIn = 1 + Mathf.Cos(progress * Mathf.PI / 2 + Mathf.PI);
                     float smoothInOut = (1 + Mathf.Cos(progress * Mathf.PI + Mathf.PI)) / 2;
 
@@ -49,7 +49,7 @@ public class Effect_JustCount : EffectBase
                             amValue = smoothInOut;
                             break;
                         case eAmortissement.SmoothOut:
-                            amValue = lin;
+                            amValue = smoothOut;
                             break;
                     }
 
