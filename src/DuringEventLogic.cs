@@ -307,8 +307,7 @@ public class DuringEventLogic
 
 		mPageScan.transform.FindChild ("ButtonRevoir").GetComponent<Button>().onClick.AddListener(()=>
 		{
-			eState stateCache = (eState)(GetState()-1);
-			SetState(stateCache,true);
+			SetState(GetState()-1,true);
 		});
 		
 		mPageScan.transform.FindChild ("ButtonDetectOk").GetComponent<Button>().onClick.AddListener(()=>

@@ -32,7 +32,7 @@ public static class GA
 
     public static void OnEvent(string ev)
     {
-        GoogleAnalytics.RegisterEvent(Settings.GoogleAnalitycsID, ev.ToString(), ev.ToString(), MainLogic.GetUniqueID(), 0);
+        GoogleAnalytics.RegisterEvent(Settings.GoogleAnalitycsID, ev, ev, MainLogic.GetUniqueID(), 0);
     }
 
     public static void OnEvent(eEvent ev, string label)
