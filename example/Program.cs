@@ -1,5 +1,5 @@
 // The example host: does Unity's part for OPSChallenge. It builds the scene, starts the Google Analytics
-// stand-in and points HttpClient's proxy at it, then runs the frames and the player's commands (PLAN.md),
+// stand-in and points HttpClient's proxy at it, then runs the frames and the player's commands (README),
 // one a line, from a script file or standard input.
 //   dotnet run --project example -- [--data FOLDER] [SCRIPT]
 using System;

@@ -1,4 +1,4 @@
-// The example's scene: what the Unity editor's scene and prefabs hold, built in code (PLAN.md, "The scene").
+// The example's scene: what the Unity editor's scene and prefabs hold, built in code.
 using System;
 using RenderHeads.Media.AVProVideo;
 using UnityEngine;
