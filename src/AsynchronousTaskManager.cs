@@ -183,6 +183,7 @@ public class AsynchronousTaskManager : MonoBehaviour
         public void ClearAllSubTask()
         {
             subTasks.Clear();
+            remainingToProcess = 0;
         }
 
         // ---------------------------------------------------------------------------------------
@@ -278,7 +279,6 @@ public class AsynchronousTaskManager : MonoBehaviour
                 mTaskDic[mainId].ClearAllSubTask();
                 mTaskDic[mainId].SetProcessTaskConsecutively(processTaskConsecutively);
                 mTaskDic[mainId].state = eItemState.NotStarted;
-                mTaskDic[mainId].remainingToProcess = 0;
             }
 
             if(mTaskDic[mainId].state == eItemState.Processing) {
